@@ -235,7 +235,7 @@ namespace AETwitterWebpart
 
 		   int NbrT = _NbrTweets;
 		   if(HttpContext.Current.Request.QueryString ["max"]!=null)
-		    { NbrT = int.Parse(HttpContext.Current.Request.QueryString ["max"]); };
+		    { int max; if(int.TryParse(HttpContext.Current.Request.QueryString ["max"], out max)) { NbrT = max; }; };
 		   if(_trace) { dmp += "<li>NbrTweets="+NbrT; }; 
 		   if(NbrT>0)
 		    { if(NbrT>20) { NbrT = 20; };

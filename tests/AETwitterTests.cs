@@ -37,6 +37,7 @@ namespace AETwitterWebpart.Tests
 			Assert.Contains("data-theme='dark'", page);
 			Assert.Contains("data-tweet-limit='20'", page);
 			Assert.DoesNotContain("data-tweet-limit", host.Get("max=0"));
+			Assert.Contains("data-tweet-limit='3'", host.Get("max=abc"));
 			Assert.Contains("<style>#MyWebpart {background-color:red}</style>", host.Get("bgc=red"));
 			Assert.DoesNotContain("<style>", host.Get("bgc=red;x%7B"));
 		}
