@@ -247,7 +247,7 @@ namespace AETwitterWebpart
 		   if ((_ShowFooter==false)||(ifr)) twitter_chrome+=" nofooter";
 		   if ((_ShowHeader==false)||(ifr)) twitter_chrome+=" noheader";
 		   if (!String.IsNullOrEmpty(twitter_chrome))
-		    { twitter_chrome=" data-chrome='"+twitter_chrome.TrimStart(new Char []{})+"'"; };
+		    { twitter_chrome=" data-chrome='"+twitter_chrome.TrimStart()+"'"; };
 
 		   int li = c.IndexOf("<a ");
 		   if (li>=0) 
